@@ -107,9 +107,9 @@ public class Pruebas
         Escribe(f3.textBoxC, f3.buttonWR, "22");
         Escribe(f3.textBoxC, f3.buttonWR, "x");
         Assert.Equal("0x00000022", f3.salidaMem);
-        Assert.Equal("0x00000085: 34", ((ListBox)Privado(f3, "lista")).SelectedItem);
         f3.desviacion = 0;
         Assert.Equal("0x00000011", f3.salidaMem);
+        Assert.Equal("0x00000005: 17", ((ListBox)Privado(f3, "lista")).SelectedItem);
     }
 
     [Fact]
