@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Globalization;
 using System.Windows.Forms;
 using vacia;
 
@@ -67,8 +66,7 @@ namespace MemDatos
 
         void buttonWR_Click(object sender, EventArgs e)
         {
-            string texto = textBoxC.Text;
-            if (int.TryParse(texto.StartsWith("0x") ? texto.Substring(2) : texto, NumberStyles.HexNumber, null, out int valor))
+            if (Hexadecimal.Lee(textBoxC.Text, out int valor))
             {
                 palabras[direccion] = valor;
                 Refresca();

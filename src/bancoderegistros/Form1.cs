@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Globalization;
 using System.Windows.Forms;
 using vacia;
 
@@ -81,13 +80,11 @@ namespace bancoderegistros
             return Poner(new NumericUpDown { Maximum = maximo }, 225, y, 60);
         }
 
-        static bool Hex(string texto, out int valor) => int.TryParse(texto.StartsWith("0x") ? texto.Substring(2) : texto, NumberStyles.HexNumber, null, out valor);
-
         static string Valor(int valor, bool hex) => hex ? "0x" + valor.ToString("X8") : valor.ToString();
 
         void buttonWR_Click(object sender, EventArgs e)
         {
-            if (Hex(textBoxC.Text, out int valor))
+            if (Hexadecimal.Lee(textBoxC.Text, out int valor))
             {
                 registros[(int)numericUpDownC.Value] = valor;
                 refreshAB();
@@ -97,7 +94,7 @@ namespace bancoderegistros
         public void refreshAB()
         {
             int a = registros[(int)numericUpDownA.Value], b = registros[(int)numericUpDownB.Value];
-            bool valido = Hex(desplazamiento.Text, out int inmediato) || numericUpDownM.Value == 0;
+            bool valido = Hexadecimal.Lee(desplazamiento.Text, out int inmediato) || numericUpDownM.Value == 0;
             inmediato = numericUpDownEX.Value == 1 ? (short)inmediato : inmediato & 0xFFFF;
             int segundo = numericUpDownM.Value == 0 ? b : inmediato;
             // 0 add, 1 sub, 2 and, 3 or: comboBox1's order.

@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Globalization;
 using System.Windows.Forms;
 using vacia;
 
@@ -54,13 +53,11 @@ namespace siguientePC
             return Poner(new TextBox(), 110, y, 180);
         }
 
-        static bool Hex(string texto, out int valor) => int.TryParse(texto.StartsWith("0x") ? texto.Substring(2) : texto, NumberStyles.HexNumber, null, out valor);
-
         // Next PC for the chosen case; a field the case needs that is not hex shows "?".
         public void calcula()
         {
             int caso = comboBox1.SelectedIndex, paso = radioButton2.Checked ? 1 : 4, pc = 0, desplazamiento = 0, destino = 0;
-            bool valido = caso == 3 ? Hex(textBox3.Text, out destino) : Hex(textBox1.Text, out pc) && (caso != 2 || Hex(textBox2.Text, out desplazamiento));
+            bool valido = caso == 3 ? Hexadecimal.Lee(textBox3.Text, out destino) : Hexadecimal.Lee(textBox1.Text, out pc) && (caso != 2 || Hexadecimal.Lee(textBox2.Text, out desplazamiento));
             int siguiente = caso == 3 ? destino * paso : pc + paso + (short)desplazamiento * paso;
             resultado.Text = valido ? "0x" + siguiente.ToString("X8") : "?";
         }
