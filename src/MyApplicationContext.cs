@@ -100,9 +100,9 @@ namespace vacia
                 // Opcodes below 6 write a result and fall through to the next instruction; 3
                 // writes data memory instead of the register file, 7 always takes button2, and 6
                 // takes button2 only when the zero flag is set.
-                if ((int) this.ff1.OPCODE < 6)
+                if (this.ff1.OPCODE < 6)
                 {
-                    if ((int) this.ff1.OPCODE == 3)
+                    if (this.ff1.OPCODE == 3)
                     {
                         // The data memory write is skipped if that window has been closed, but the
                         // PC still advances.
@@ -113,11 +113,11 @@ namespace vacia
                         this.ff2.buttonWR.PerformClick();
                     this.ff1.button1.PerformClick();
                 }
-                else if ((int) this.ff1.OPCODE == 7)
+                else if (this.ff1.OPCODE == 7)
                     this.ff1.button2.PerformClick();
-                else if ((int) this.ff1.OPCODE == 6 && this.ff1.flagZ.Checked)
+                else if (this.ff1.OPCODE == 6 && this.ff1.flagZ.Checked)
                     this.ff1.button2.PerformClick();
-                else if ((int) this.ff1.OPCODE == 6 && !this.ff1.flagZ.Checked)
+                else if (this.ff1.OPCODE == 6 && !this.ff1.flagZ.Checked)
                     this.ff1.button1.PerformClick();
             }
             else if (this.reset)
@@ -145,18 +145,18 @@ namespace vacia
                             // the explicit recalculation.
                             this.ff4.tocarefrescar = false;
                             // The PC is shown as 8 hex digits, for example 20 becomes 0x00000014.
-                            ff4.textBox1.Text = "0x" + Convert.ToString((long) this.ff1.PCVal, 16).PadLeft(8, '0');
+                            ff4.textBox1.Text = "0x" + Convert.ToString(this.ff1.PCVal, 16).PadLeft(8, '0');
                         // INM holds a binary string; for example "1010" is shown as 0x000a.
                         ff4.textBox2.Text = "0x" + Convert.ToString(Convert.ToInt32(ff1.INM, 2), 16).PadLeft(4, '0');
                         if (ff1.OPCODE == 7)
                         {
                             this.ff4.comboBox1.SelectedIndex = 3;
                         } else
-                        if ((int) this.ff1.OPCODE == 6 && this.ff1.flagZ.Checked)
+                        if (this.ff1.OPCODE == 6 && this.ff1.flagZ.Checked)
                         {
                             this.ff4.comboBox1.SelectedIndex = 2;
                         } else
-                        if ((int)this.ff1.OPCODE == 6 && !this.ff1.flagZ.Checked)
+                        if (this.ff1.OPCODE == 6 && !this.ff1.flagZ.Checked)
                         {
                             this.ff4.comboBox1.SelectedIndex = 1;
                         } else
@@ -176,8 +176,8 @@ namespace vacia
                             this.ff2.numericUpDownC.Value = ff1.RD;
                             this.ff2.numericUpDownM.Value = ff1.MUX;
                             this.ff2.numericUpDownEX.Value = ff1.EX;
-                            this.ff2.buttonWR.BackColor = ((int)this.ff1.OPCODE == 3 || (int)this.ff1.OPCODE == 6 || (int)this.ff1.OPCODE == 7) ? Color.Salmon : Color.LightGreen;
-                            if ((int)this.ff1.OPCODE == 2)
+                            this.ff2.buttonWR.BackColor = (this.ff1.OPCODE == 3 || this.ff1.OPCODE == 6 || this.ff1.OPCODE == 7) ? Color.Salmon : Color.LightGreen;
+                            if (this.ff1.OPCODE == 2)
                             {
                                 ff2.radioButton6.Checked = true;
                             } else
@@ -185,11 +185,11 @@ namespace vacia
                                 ff2.radioButton5.Checked = true;
                             }
                             this.ff2.radioButton1.Checked = true;
-                            if ((int)this.ff1.OPCODE == 0)
+                            if (this.ff1.OPCODE == 0)
                                 this.ff2.radioButton4.Checked = true;
-                            if ((int)this.ff1.OPCODE == 4)
+                            if (this.ff1.OPCODE == 4)
                                 this.ff2.radioButton3.Checked = true;
-                            if ((int)this.ff1.OPCODE == 6)
+                            if (this.ff1.OPCODE == 6)
                                 this.ff2.radioButton2.Checked = true;
                             ff2.labelcontrol1.Text = (this.ff1.OPCODE == 3 || this.ff1.OPCODE == 6 || this.ff1.OPCODE == 7) ? "WR=0" : "WR=1";
                             this.ff2.desplazamiento.Text = "0x" + Convert.ToString(Convert.ToInt32(ff1.INM, 2), 16).PadLeft(4, '0').ToUpper();
