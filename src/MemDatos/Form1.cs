@@ -34,28 +34,21 @@ namespace MemDatos
         {
             Text = "Memoria de datos";
             ClientSize = new Size(400, 330);
-            lista = Poner(new ListBox { Height = 310 }, 10, 10, 200);
-            Poner(new Label { Text = "Desplazamiento" }, 220, 10, 100);
-            numericUpDownA = Poner(new NumericUpDown { Maximum = 127 }, 325, 10, 60);
-            binaryA = Poner(new Label(), 220, 40, 170);
-            textBoxC = Poner(new TextBox(), 220, 70, 110);
-            buttonWR = Poner(new Button { Text = "WR" }, 335, 70, 50);
-            labelcontrolWM = Poner(new Label(), 220, 100, 80);
-            labelcontrolRM = Poner(new Label(), 305, 100, 80);
-            checkBox1 = Poner(new CheckBox { Text = "Hex" }, 220, 130, 80);
-            pictureBoxOFF = Poner(new PictureBox { Visible = false }, 370, 300, 20);
+            lista = this.Poner(new ListBox { Height = 310 }, 10, 10, 200);
+            this.Poner(new Label { Text = "Desplazamiento" }, 220, 10, 100);
+            numericUpDownA = this.Poner(new NumericUpDown { Maximum = 127 }, 325, 10, 60);
+            binaryA = this.Poner(new Label(), 220, 40, 170);
+            textBoxC = this.Poner(new TextBox(), 220, 70, 110);
+            buttonWR = this.Poner(new Button { Text = "WR" }, 335, 70, 50);
+            labelcontrolWM = this.Poner(new Label(), 220, 100, 80);
+            labelcontrolRM = this.Poner(new Label(), 305, 100, 80);
+            checkBox1 = this.Poner(new CheckBox { Text = "Hex" }, 220, 130, 80);
+            pictureBoxOFF = this.Poner(new PictureBox { Visible = false }, 370, 300, 20);
             numericUpDownA.ValueChanged += (s, e) => { if (tocarefrescar) Refresca(); };
             checkBox1.CheckedChanged += (s, e) => Refresca();
             textBoxC.TextChanged += (s, e) => { if (!ignorar) buttonWR.BackColor = Color.LightGreen; };
             buttonWR.Click += buttonWR_Click;
             Refresca();
-        }
-
-        T Poner<T>(T control, int x, int y, int ancho) where T : Control
-        {
-            control.SetBounds(x, y, ancho, control.Height);
-            Controls.Add(control);
-            return control;
         }
 
         int Leer(int direccion)

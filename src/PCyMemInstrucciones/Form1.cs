@@ -24,34 +24,27 @@ namespace PCyMemInstrucciones
         {
             Text = "PC y memoria de instrucciones";
             ClientSize = new Size(420, 330);
-            programa = Poner(new TextBox { Multiline = true, ScrollBars = ScrollBars.Vertical, Height = 310 }, 10, 10, 150);
-            labelPC = Poner(new Label { Height = 45 }, 170, 10, 240);
-            labelDecoder = Poner(new Label { Height = 90 }, 170, 60, 240);
-            checkBox1 = Poner(new CheckBox { Text = "Binario" }, 170, 160, 110);
-            cbDecoder = Poner(new CheckBox { Text = "Decodificador" }, 290, 160, 120);
-            flagZ = Poner(new CheckBox { Text = "Z" }, 170, 190, 110);
-            button1 = Poner(new Button { Text = "PC+1" }, 170, 220, 75);
-            button2 = Poner(new Button { Text = "Salto" }, 250, 220, 75);
-            button3 = Poner(new Button { Text = "PC=0" }, 330, 220, 75);
-            pictureBoxOFF = Poner(new PictureBox { Visible = false }, 390, 300, 20);
+            programa = this.Poner(new TextBox { Multiline = true, ScrollBars = ScrollBars.Vertical, Height = 310 }, 10, 10, 150);
+            labelPC = this.Poner(new Label { Height = 45 }, 170, 10, 240);
+            labelDecoder = this.Poner(new Label { Height = 90 }, 170, 60, 240);
+            checkBox1 = this.Poner(new CheckBox { Text = "Binario" }, 170, 160, 110);
+            cbDecoder = this.Poner(new CheckBox { Text = "Decodificador" }, 290, 160, 120);
+            flagZ = this.Poner(new CheckBox { Text = "Z" }, 170, 190, 110);
+            button1 = this.Poner(new Button { Text = "PC+1" }, 170, 220, 75);
+            button2 = this.Poner(new Button { Text = "Salto" }, 250, 220, 75);
+            button3 = this.Poner(new Button { Text = "PC=0" }, 330, 220, 75);
+            pictureBoxOFF = this.Poner(new PictureBox { Visible = false }, 390, 300, 20);
             button1.Click += (s, e) => Mueve(PCVal + 1);
             button2.Click += (s, e) => Mueve(OPCODE == 7 ? palabra & 0xFFFF : PCVal + 1 + (short)palabra);
             button3.Click += (s, e) => Mueve(0);
-            Poner(new Button { Text = "Paso" }, 170, 255, 75).Click += (s, e) => myappcontext.Tag = 1011;
-            Poner(new Button { Text = "Reset" }, 250, 255, 75).Click += (s, e) => myappcontext.Tag = 1000;
+            this.Poner(new Button { Text = "Paso" }, 170, 255, 75).Click += (s, e) => myappcontext.Tag = 1011;
+            this.Poner(new Button { Text = "Reset" }, 250, 255, 75).Click += (s, e) => myappcontext.Tag = 1000;
             EventHandler decodifica = (s, e) => Decodifica();
             programa.TextChanged += decodifica;
             checkBox1.CheckedChanged += decodifica;
             cbDecoder.CheckedChanged += decodifica;
             flagZ.CheckedChanged += decodifica;
             Decodifica();
-        }
-
-        T Poner<T>(T control, int x, int y, int ancho) where T : Control
-        {
-            control.SetBounds(x, y, ancho, control.Height);
-            Controls.Add(control);
-            return control;
         }
 
         void Mueve(long pc)

@@ -28,32 +28,32 @@ namespace bancoderegistros
         {
             Text = "Banco de registros y ALU";
             ClientSize = new Size(460, 400);
-            lista = Poner(new ListBox { Height = 380 }, 10, 10, 170);
+            lista = this.Poner(new ListBox { Height = 380 }, 10, 10, 170);
             numericUpDownA = Numero("A", 10, 31);
             numericUpDownB = Numero("B", 40, 31);
             numericUpDownC = Numero("C", 70, 31);
             numericUpDownM = Numero("M", 100, 1);
             numericUpDownEX = Numero("EX", 130, 1);
-            Poner(new Label { Text = "Desplazamiento" }, 300, 10, 150);
-            desplazamiento = Poner(new TextBox(), 300, 35, 150);
-            textBoxC = Poner(new TextBox(), 300, 70, 100);
-            buttonWR = Poner(new Button { Text = "WR" }, 405, 70, 45);
-            labelcontrol1 = Poner(new Label(), 300, 100, 150);
-            comboBox1 = Poner(new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList }, 300, 130, 150);
+            this.Poner(new Label { Text = "Desplazamiento" }, 300, 10, 150);
+            desplazamiento = this.Poner(new TextBox(), 300, 35, 150);
+            textBoxC = this.Poner(new TextBox(), 300, 70, 100);
+            buttonWR = this.Poner(new Button { Text = "WR" }, 405, 70, 45);
+            labelcontrol1 = this.Poner(new Label(), 300, 100, 150);
+            comboBox1 = this.Poner(new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList }, 300, 130, 150);
             comboBox1.Items.AddRange(new object[] { "add", "sub", "and", "or" });
             comboBox1.SelectedIndex = 0;
-            GroupBox aluop = Poner(new GroupBox { Text = "ALUOp", Height = 125 }, 190, 165, 130);
-            radioButton1 = Poner(new RadioButton { Text = "00 suma", Checked = true }, 10, 20, 110, aluop);
-            radioButton2 = Poner(new RadioButton { Text = "01 resta" }, 10, 45, 110, aluop);
-            radioButton3 = Poner(new RadioButton { Text = "11 or" }, 10, 70, 110, aluop);
-            radioButton4 = Poner(new RadioButton { Text = "10 funcion" }, 10, 95, 110, aluop);
-            groupBoxFC = Poner(new GroupBox { Text = "Fuente de C", Visible = false, Height = 75 }, 330, 165, 120);
-            radioButton5 = Poner(new RadioButton { Text = "ALU", Checked = true }, 10, 20, 100, groupBoxFC);
-            radioButton6 = Poner(new RadioButton { Text = "Memoria" }, 10, 45, 100, groupBoxFC);
-            checkBox1 = Poner(new CheckBox { Text = "Hex registros" }, 190, 300, 130);
-            checkBox2 = Poner(new CheckBox { Text = "Hex ALU" }, 330, 300, 120);
-            labelALU = Poner(new Label { Height = 60 }, 190, 330, 230);
-            pictureBoxOFF = Poner(new PictureBox { Visible = false }, 430, 370, 20);
+            GroupBox aluop = this.Poner(new GroupBox { Text = "ALUOp", Height = 125 }, 190, 165, 130);
+            radioButton1 = aluop.Poner(new RadioButton { Text = "00 suma", Checked = true }, 10, 20, 110);
+            radioButton2 = aluop.Poner(new RadioButton { Text = "01 resta" }, 10, 45, 110);
+            radioButton3 = aluop.Poner(new RadioButton { Text = "11 or" }, 10, 70, 110);
+            radioButton4 = aluop.Poner(new RadioButton { Text = "10 funcion" }, 10, 95, 110);
+            groupBoxFC = this.Poner(new GroupBox { Text = "Fuente de C", Visible = false, Height = 75 }, 330, 165, 120);
+            radioButton5 = groupBoxFC.Poner(new RadioButton { Text = "ALU", Checked = true }, 10, 20, 100);
+            radioButton6 = groupBoxFC.Poner(new RadioButton { Text = "Memoria" }, 10, 45, 100);
+            checkBox1 = this.Poner(new CheckBox { Text = "Hex registros" }, 190, 300, 130);
+            checkBox2 = this.Poner(new CheckBox { Text = "Hex ALU" }, 330, 300, 120);
+            labelALU = this.Poner(new Label { Height = 60 }, 190, 330, 230);
+            pictureBoxOFF = this.Poner(new PictureBox { Visible = false }, 430, 370, 20);
             EventHandler cambio = (s, e) => { if (tocarefrescar) refreshAB(); };
             foreach (NumericUpDown numero in new[] { numericUpDownA, numericUpDownB, numericUpDownM, numericUpDownEX })
                 numero.ValueChanged += cambio;
@@ -67,17 +67,10 @@ namespace bancoderegistros
             refreshAB();
         }
 
-        T Poner<T>(T control, int x, int y, int ancho, Control padre = null) where T : Control
-        {
-            control.SetBounds(x, y, ancho, control.Height);
-            (padre ?? this).Controls.Add(control);
-            return control;
-        }
-
         NumericUpDown Numero(string nombre, int y, int maximo)
         {
-            Poner(new Label { Text = nombre }, 190, y, 30);
-            return Poner(new NumericUpDown { Maximum = maximo }, 225, y, 60);
+            this.Poner(new Label { Text = nombre }, 190, y, 30);
+            return this.Poner(new NumericUpDown { Maximum = maximo }, 225, y, 60);
         }
 
         static string Valor(int valor, bool hex) => hex ? "0x" + valor.ToString("X8") : valor.ToString();

@@ -22,14 +22,14 @@ namespace siguientePC
             textBox1 = Campo("PC", 10);
             textBox2 = Campo("Desplazamiento", 40);
             textBox3 = Campo("Destino", 70);
-            comboBox1 = Poner(new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList }, 10, 100, 280);
+            comboBox1 = this.Poner(new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList }, 10, 100, 280);
             comboBox1.Items.AddRange(new object[] { "PC+1", "beq no tomado", "beq tomado", "j" });
             comboBox1.SelectedIndex = 0;
-            radioButton1 = Poner(new RadioButton { Text = "Bytes (+4)", Checked = true }, 10, 130, 130);
-            radioButton2 = Poner(new RadioButton { Text = "Palabras (+1)" }, 150, 130, 140);
-            Poner(new Label { Text = "Siguiente PC" }, 10, 165, 100);
-            resultado = Poner(new Label(), 110, 165, 180);
-            pictureBoxOFF = Poner(new PictureBox { Visible = false }, 270, 175, 20);
+            radioButton1 = this.Poner(new RadioButton { Text = "Bytes (+4)", Checked = true }, 10, 130, 130);
+            radioButton2 = this.Poner(new RadioButton { Text = "Palabras (+1)" }, 150, 130, 140);
+            this.Poner(new Label { Text = "Siguiente PC" }, 10, 165, 100);
+            resultado = this.Poner(new Label(), 110, 165, 180);
+            pictureBoxOFF = this.Poner(new PictureBox { Visible = false }, 270, 175, 20);
             EventHandler cambio = (s, e) => { if (tocarefrescar) calcula(); };
             textBox1.TextChanged += cambio;
             textBox2.TextChanged += cambio;
@@ -40,17 +40,10 @@ namespace siguientePC
             calcula();
         }
 
-        T Poner<T>(T control, int x, int y, int ancho) where T : Control
-        {
-            control.SetBounds(x, y, ancho, control.Height);
-            Controls.Add(control);
-            return control;
-        }
-
         TextBox Campo(string nombre, int y)
         {
-            Poner(new Label { Text = nombre }, 10, y, 100);
-            return Poner(new TextBox(), 110, y, 180);
+            this.Poner(new Label { Text = nombre }, 10, y, 100);
+            return this.Poner(new TextBox(), 110, y, 180);
         }
 
         // Next PC for the chosen case; a field the case needs that is not hex shows "?".
